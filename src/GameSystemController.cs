@@ -34,6 +34,7 @@ public class GameSystemController : MonoBehaviour {
 		,STAMINA_ZERO_MENU		//スタミナ0でメニューに戻る
 		,RETURN_RETRY			//たまに戻る押した後
 		,RETURN_MENU			//たまに戻る押した後
+		,TITLE					//タイトル
 	};
 
 	//チェックポイント

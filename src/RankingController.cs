@@ -76,6 +76,13 @@ public class RankingController : MonoBehaviour
         }
     }
 
+	//ランキング種類の切替(1:総合 2:タイム 3:飛距離)
+	public void ChangeRankType (string rank_type)
+	{
+		PlayerPrefs.SetString ("rank_type", rank_type);
+		OpenRanking ();
+	}
+
 	public void OpenPanel ()
 	{
 		ranking_panel.SetActive (true);

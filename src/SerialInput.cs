@@ -9,14 +9,14 @@ using UnityEngine.UI;
 
 public class SerialInput : MonoBehaviour
 {
-    Input mInput;
+    InputField mInput;
     Text errorText;
     public GameObject call_back_panel;
 
     // Use this for initialization
     void Start()
     {
-        mInput = GameObject.Find("Input").GetComponent<Input>();
+        mInput = GameObject.Find("Input").GetComponent<InputField>();
         errorText = GameObject.Find("errorText").GetComponent<Text>();
         ClosePanel();
     }
@@ -24,7 +24,7 @@ public class SerialInput : MonoBehaviour
     public void OnSubmit()
     {
         //フィールドから値を取得
-        string s = mInput.ToString();
+        string s = mInput.text;
 
         if (!String.IsNullOrEmpty(s) && CheckSerial(s))
         {

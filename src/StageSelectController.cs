@@ -71,6 +71,7 @@ public class StageSelectController : MonoBehaviour {
 		if (UserStaminaController.instance.GetUserStaminaMin () < 1) {
 				return;
 		}
+		PlayerPrefs.SetString ("stg_type", stg_type);
 
 		OnTapGuard ();
 		if (SoundManager.Instance != null) {

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class coinCtrl : MonoBehaviour {
     public GameSystemController gsCtrl;  
+    public int coinKind;    //コインの種類(0:銅 1:銀 2:金)
 	// Use this for initialization
 	void Start () {
 	
@@ -17,6 +18,9 @@ public class coinCtrl : MonoBehaviour {
         if (other.gameObject.tag == "Player")
         {
             gsCtrl.Coin++;
+            if (coinKind == 2) gsCtrl.CoinG++;
+            else if (coinKind == 1) gsCtrl.CoinS++;
+            else gsCtrl.CoinC++;
             Destroy(this.gameObject);
         }
 
