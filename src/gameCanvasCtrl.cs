@@ -61,7 +61,7 @@ public class gameCanvasCtrl : MonoBehaviour {
     {
         float allTime_M = Mathf.Floor(gsCtrl.playTimer / 60);
         float allTime_S = Mathf.Floor(gsCtrl.playTimer % 60);
-        float allTime_mS = (gsCtrl.playTimer % 1) * 100;
+        float allTime_mS = Mathf.Floor((gsCtrl.playTimer % 1) * 100);
 
         ALL_TIME_MIN.text = string.Format("{0:00}", allTime_M);
         ALL_TIME_SEC.text = string.Format("{0:00}", allTime_S);
