@@ -179,6 +179,15 @@ public class Commands
 		if (toggle != null) s.Append(" toggle=" + (toggle.isOn ? "on" : "off"));
 		var input = go.GetComponent<InputField>();
 		if (input != null) s.Append(" input=\"" + Esc(input.text) + "\"");
+		// the parts with no picture: the camera's zoom, particles, the body, and the sounds playing
+		var cam = go.GetComponent<Camera>();
+		if (cam != null) s.Append(" size=" + N(cam.orthographicSize));
+		var ps = go.GetComponent<ParticleSystem>();
+		if (ps != null) s.Append(" particles=" + (ps.isPlaying ? "on" : "off"));
+		var body = go.GetComponent<Rigidbody2D>();
+		if (body != null) s.Append(" velocity=" + V(body.velocity) + (body.isKinematic ? " kinematic" : ""));
+		var sounds = go.GetComponents<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name).ToList();
+		if (sounds.Count > 0) s.Append(" playing=" + string.Join(",", sounds));
 		output.WriteLine(s.ToString());
 	}
 
