@@ -97,7 +97,7 @@ public class Commands
 		int found = 0;
 		foreach (var c in go.GetComponents<Component>())
 		{
-			var m = Method(c.GetType(), method, arg == null ? 0 : 1);
+			var m = Engine.Method(c.GetType(), method, arg == null ? 0 : 1);
 			if (m == null) continue;
 			var ps = m.GetParameters();
 			object value = arg != null && ps.Length > 0 ? Convert(arg, ps[0].ParameterType) : null;
@@ -105,18 +105,6 @@ public class Commands
 			found++;
 		}
 		if (found == 0) throw new HostError("no method " + method + " on " + path);
-	}
-
-	// The same choice the engine makes: the first method of that name, own or inherited, that needs no more arguments.
-	static MethodInfo Method(Type t, string name, int args)
-	{
-		for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-		{
-			var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-				.FirstOrDefault(x => x.Name == name && x.GetParameters().Count(p => !p.IsOptional) <= args);
-			if (m != null) return m;
-		}
-		return null;
 	}
 
 	static object Convert(string arg, Type type)

@@ -193,7 +193,8 @@ namespace UnityEngine
 			if (c.waitFor is WaitForEndOfFrame) endOfFrame.Add(c);
 		}
 
-		internal static MethodInfo Method(Type t, string name, int args)
+		// The message method a call finds: the first of that name, own or inherited, that needs no more arguments.
+		public static MethodInfo Method(Type t, string name, int args)
 		{
 			for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
