@@ -222,17 +222,17 @@ public class TopMenuTests
 
 		g.Run("call TopMenuController ToggleStagePanel");
 		Assert.Equal(0, Game.Obj("StagePanel").transform.position.x);
-		Expect("TopPanel! Navi miku!");
+		Expect("TopPanel! Navi Mascot!");
 		g.Run("call TopMenuController ToggleStagePanel");
 		Assert.Equal(800, Game.Obj("StagePanel").transform.position.x);
-		Expect("TopPanel Navi! miku");
+		Expect("TopPanel Navi! Mascot");
 
 		var toggles = new[] {
 			("ToggleTopPanel", "TopPanel!", "TopPanel"),
 			("ToggleSnowPanel", "SnowPanel TopPanel! Navi", "SnowPanel! TopPanel Navi!"),
 			("ToggleRankingListPanel", "RankingPanel StagePanel! Navi", "RankingPanel! StagePanel"),
 			("ToggleMapPanel", "MapPanel SnowPanel! Navi", "MapPanel! SnowPanel"),
-			("ToggleHelpPanel", "HelpPanel TopPanel! Navi miku!", "HelpPanel! TopPanel Navi! miku"),
+			("ToggleHelpPanel", "HelpPanel TopPanel! Navi Mascot!", "HelpPanel! TopPanel Navi! Mascot"),
 			("ToggleShopPanel", "ShopPanel TopPanel! Navi", "ShopPanel! TopPanel Navi!"),
 			("ToggleConfigPanel", "Config TopPanel! Navi", "Config! TopPanel Navi!"),
 			("ToggleNavigationPanel", "Navi", "Navi!") };

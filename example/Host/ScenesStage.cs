@@ -205,7 +205,7 @@ public static partial class Scenes
 		u.result_distance_ranking_new_label = New(d, "DistanceRankingNew");
 
 		u.result_img_logo = Img("Logo", d);
-		u.result_img_miku = Img("Miku", d);
+		u.result_img_miku = Img("ResultMascot", d);
 		u.social_button_container = Go("SocialButtons", d);
 		Label("Label", Img("BtnShare", u.social_button_container).gameObject, "シェア");
 		u.result_footer_container = Go("Footer", d);

@@ -12,7 +12,7 @@ public static partial class Scenes
 		var left = At(Go("UI Left", cv), -800, 0);
 		var center = Go("UI Center", cv);
 		var right = At(Go("UI Right", cv), 800, 0);
-		var miku = Img("miku", cv);
+		var mascot = Img("Mascot", cv);
 
 		// header: version, server label, coins, stamina
 		var head = Go("Header", cv);
@@ -131,7 +131,7 @@ public static partial class Scenes
 		sn.notice_panel = notice; sn.top_menu_panel = top;
 
 		var tm = Go("TopMenuController").AddComponent<TopMenuController>();
-		tm.miku = miku.gameObject; tm.navi = navi; tm.top_panel = top; tm.snow_panel = snow;
+		tm.miku = mascot.gameObject; tm.navi = navi; tm.top_panel = top; tm.snow_panel = snow;
 		tm.ranking_list_panel = rank; tm.map_panel = map; tm.help_panel = help; tm.stage_panel = stage;
 		tm.shop_panel = shop; tm.banner = banner; tm.config = config; tm.info_obj = info;
 		tm.shop_obj = shopBtn; tm.config_obj = configBtn; tm.hint_obj = hintBtn; tm.debug_obj = debug;
