@@ -239,7 +239,6 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild => Environment.GetEnvironmentVariable("UNITY_DEBUG_BUILD") == "1";
 		public static void Log(object message) => Engine.Out.WriteLine(message);
-		public static void LogWarning(object message) => Engine.Out.WriteLine("Warning: " + message);
 		public static void LogError(object message) => Engine.Out.WriteLine("Error: " + message);
 	}
 
@@ -329,7 +328,6 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 		public string url, text = "", error;
-		public bool isDone => true;
 
 		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form)

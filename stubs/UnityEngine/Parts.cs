@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public class Sprite : Object { }
 	public class Mesh : Object { }
-	public class MeshFilter : Component { public Mesh mesh; }
+	public class MeshFilter : Component { }
 
 	public class AudioClip : Object
 	{

@@ -140,8 +140,6 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public TouchPhase phase;
-		public int fingerId;
-		public Vector2 position;
 	}
 
 	public static class Input
