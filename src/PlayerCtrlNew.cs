@@ -107,7 +107,7 @@ public class PlayerCtrlNew : MonoBehaviour {
 	}
 
 	public void GoalSet () {
-		if (goalFlg) {
+		if (goalFlg || gsCtrl.state != GameSystemController.State.PLAYING) {
 			return;
 		}
 		goalFlg = true;

@@ -177,8 +177,8 @@ public class ResultTests
 	[Fact]
 	public void GameOverShowsTheLabelsThenFadesToTheRetryDialogWhichReloadsTheStage()
 	{
-		using var g = LoseAllLives(Start(new Game(), 2)).Run("frames 1");
-		Assert.Equal(GameSystemController.State.GAMEOVER, State);
+		using var g = LoseAllLives(Start(new Game(), 2)).Run("frames 1\nhit PlayerTop goalPointP\nframes 1");
+		Assert.Equal(GameSystemController.State.GAMEOVER, State);	// a goal after the last life is no clear
 		Assert.All(Enumerable.Range(0, 8), i => Assert.True(Game.Active("LabelGameOver" + i)));
 		Assert.Equal(0f, Fade);
 
