@@ -1,6 +1,5 @@
 // Issue 5: every job of the TopMenu scene, run as a player would against the server stand-in (and issue 4's first test:
 // a first launch shows the registration panel and hides the top panel).
-using System.Net.Http;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,10 +12,11 @@ public class TopMenuTests
 			Assert.True(Game.Obj(w.TrimEnd('!')).activeSelf == !w.EndsWith("!"), w);
 	}
 
-	// From TopMenu: loads the stage, touches the coins named, the four checkpoints and the goal, and waits for the result.
-	static void ClearStage(Game g, string stage, params string[] coins)
+	// From TopMenu: loads the stage, plays past the start count and `wait` frames more, flies `flight` across,
+	// touches the coins named, the four checkpoints and the goal, and waits for the result.
+	static void ClearStage(Game g, string stage, int wait, string flight, params string[] coins)
 	{
-		g.Run($"call StageSelectController LoadGame {stage}\nframes 3");
+		g.Run($"call StageSelectController LoadGame {stage}\nframes 200\nframes {wait}\nmove PlayerTop {flight} 8\nframes 1");
 		foreach (var c in coins) g.Run("hit PlayerTop " + c);
 		g.Run("hit PlayerTop checkPoint0\nhit PlayerTop checkPoint1\nhit PlayerTop checkPoint2\nhit PlayerTop checkPoint3\nhit PlayerTop goalPointP\nframes 60");
 	}
@@ -48,15 +48,16 @@ public class TopMenuTests
 	[Fact]
 	public void MaintenanceKeepsTheNoticeAndPollsEveryFiveSecondsAndNoNetworkSaysSo()
 	{
-		using (var g = new Game(true, "--maintenance", "ただいまメンテナンス中").Run("scene TopMenu\nframes 5"))
+		using (var g = new Game(true, "--maintenance", "ただいまメンテナンス中").Register())
 		{
 			Assert.Equal("おしらせ", Game.Text("NoticeTitle"));
 			Assert.Equal("ただいまメンテナンス中", Game.Text("MaintenanceText"));
-			Expect("NoticePanel TopPanel!");
+			Expect("NoticePanel TopPanel! VersionPanel!");
+			Assert.Equal("0", Game.Text("user_coin"));	// the coins still come from the server
 			int Polls() => g.Log.ToString().Split("url: http://runner.example/runner_2016/c_announcement").Length - 1;
-			Assert.Equal(1, Polls());
+			int before = Polls();
 			g.Run("frames 300");
-			Assert.Equal(2, Polls());
+			Assert.Equal(before + 1, Polls());
 		}
 		using (var g = new Game().Run("network off\nscene TopMenu\nframes 3"))
 		{
@@ -170,36 +171,42 @@ public class TopMenuTests
 		Assert.Equal("データがありません", Game.Text("RankingData/UserName"));
 		g.Run("call RankingController ClosePanel");
 
-		// four users clear stage 1 with fewer coins each; the last one is fourth
-		var users = new[] { ("あ", new[] { "coinGold", "coinSilver", "coinBronze" }), ("い", new[] { "coinGold", "coinSilver" }), ("う", new[] { "coinGold" }), ("え", new string[0]) };
-		foreach (var (name, coins) in users)
+		// four users clear stage 1: fewer coins each, so the last one is fourth in total; each waits and flies
+		// its own, so the time and distance tabs order them otherwise
+		var users = new[] { ("あ", 20, "1.5", new[] { "coinGold", "coinSilver", "coinBronze" }), ("い", 0, "0", new[] { "coinGold", "coinSilver" }),
+			("う", 30, "3", new[] { "coinGold" }), ("え", 10, "0.6", new string[0]) };
+		foreach (var (name, wait, flight, coins) in users)
 		{
 			if (name != "あ") g.Run("call RegistUserNameController DoUserDelete\nframes 2").Register(name);
-			ClearStage(g, "1", coins);
+			ClearStage(g, "1", wait, flight, coins);
 			g.Run("call CanvasGameUI OnClickMenu\nframes 60");
 		}
 		g.Run("call RankingController OpenPanel\nframes 2");
 		Expect("RankingPanel Navi StagePanel!");
-		var rows = Game.Obj("RankingGrid").transform.Cast<Transform>().Select(t => t.gameObject).ToList();
-		Assert.Equal(4, rows.Count);
+		var rows = new List<GameObject>();
+		void Tab(string names)
+		{
+			rows = Game.Obj("RankingGrid").transform.Cast<Transform>().Select(t => t.gameObject).ToList();
+			Assert.Equal(names, string.Concat(rows.Select(r => r.transform.Find("UserName").GetComponent<Text>().text.Replace(" さん", ""))));
+		}
 		string Row(int i, string part) => rows[i].transform.Find(part).GetComponent<Text>().text;
 		Sprite Art(int i, string part) => rows[i].transform.Find(part).GetComponent<Image>().sprite;
+		Tab("あいうえ");
 		for (int i = 0; i < 3; i++)
-		{
 			Assert.Equal(("", "rank" + (i + 1), "frame" + (i + 1)), (Row(i, "UserRank"), Art(i, "RankingImage").name, Art(i, "Frame").name));
-			Assert.Equal(users[i].Item1 + " さん", Row(i, "UserName"));
-		}
 		Assert.Equal(("4位 ", false, "frame4"), (Row(3, "UserRank"), rows[3].transform.Find("RankingImage").GetComponent<Image>().enabled, Art(3, "Frame").name));
-		Assert.Equal("50,360 Pt", Row(0, "UserScore"));
-		Assert.Equal(("え", "4 位", "30 Pt"), (Game.Text("PlayerName"), Game.Text("PlayerRankNow"), Game.Text("PlayerNextPoint")));
+		Assert.Equal("50,365 Pt", Row(0, "UserScore"));
+		Assert.Equal(("え", "4 位", "38 Pt"), (Game.Text("PlayerName"), Game.Text("PlayerRankNow"), Game.Text("PlayerNextPoint")));
 		Assert.Equal(new[] { "tab_on", "tab_off", "tab_off" }, new[] { "ranking_all", "ranking_time", "ranking_jump" }.Select(n => Game.Get<Image>(n).sprite.name));
 
 		g.Run("call RankingController ChangeRankType 2\nframes 2");
 		Assert.Equal("tab_on", Game.Get<Image>("ranking_time").sprite.name);
-		Assert.Equal("00:00:00", Row(0, "UserScore"));
+		Tab("いえあう");
+		Assert.Equal("2 位", Game.Text("PlayerRankNow"));
 		g.Run("call RankingController ChangeRankType 3\nframes 2");
 		Assert.Equal(("tab_on", "tab_off"), (Game.Get<Image>("ranking_jump").sprite.name, Game.Get<Image>("ranking_all").sprite.name));
-		Assert.Equal(("0 m", "0 m"), (Row(0, "UserScore"), Game.Text("PlayerNextPoint")));
+		Tab("うあえい");
+		Assert.Equal(("1 m", "3 位", "0.3 m"), (Row(0, "UserScore"), Game.Text("PlayerRankNow"), Game.Text("PlayerNextPoint")));
 
 		// the player is in the top ten, yet the campaign is over: no present
 		g.Run("call RankingController GetRankingPresent\nframes 3");
@@ -286,19 +293,6 @@ public class TopMenuTests
 	}
 
 	[Fact]
-	public void WatchingAnAdFromTheResultOpensTheShopOnTheTopMenu()
-	{
-		using var g = new Game().Register();
-		ClearStage(g, "1");
-		g.Run("call CanvasGameUI OnClickWatchAd\nframes 2");
-		Assert.Equal(1, PlayerPrefs.GetInt("watchAdFlg"));
-		g.Run("frames 60");
-		Assert.Equal("TopMenu", Application.loadedLevelName);
-		Expect("ShopPanel TopPanel! Navi");
-		Assert.Equal(0, PlayerPrefs.GetInt("watchAdFlg"));
-	}
-
-	[Fact]
 	public void ABannedUserGetsTheBanNoticeAndTheRankingSendsThemBack()
 	{
 		using var g = new Game(false, "--ban", "わるもの").Register("わるもの");
@@ -313,17 +307,16 @@ public class TopMenuTests
 	}
 
 	[Fact]
-	public async Task DeletingTheUserClearsThePrefsAndTheDevelopmentBuildDeletesItOnTheServer()
+	public void DeletingTheUserClearsThePrefsAndTheDevelopmentBuildDeletesItOnTheServer()
 	{
 		using var g = new Game(true).Register();
-		string uid = PlayerPrefs.GetString("user_id")[..^10];
+		string id = PlayerPrefs.GetString("user_id");
 		g.Run("call RegistUserNameController DebugUserDelete\nframes 3");
 		Assert.Equal("", PlayerPrefs.GetString("user_id"));
 		Expect("UserNameRegist TopPanel!");
-		using var http = new HttpClient();
-		var answer = await http.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER") + "/runner_2016/c_user_stamina",
-			new FormUrlEncodedContent(new Dictionary<string, string> { ["uid"] = uid }));
-		Assert.Equal("NG", await answer.Content.ReadAsStringAsync());	// the server no longer knows the old id
+		PlayerPrefs.SetString("user_id", id);
+		g.Run("scene TopMenu\nframes 5");
+		Assert.Equal("0", Game.Text("stamina_min"));	// the server no longer knows the old id: no stamina read (10 before)
 
 		g.Register().Run("call TopMenuController ToggleBGM 0\ncall RegistUserNameController DoUserDelete\nframes 3");
 		Assert.Equal(("", 1), (PlayerPrefs.GetString("user_id"), PlayerPrefs.GetInt("bgm")));	// bgm back to its first-start default

@@ -20,7 +20,7 @@ public static partial class Scenes
 		ver.gameObject.AddComponent<GetVersion>().uil = ver;
 		var db = Label("ServerLabel", head);
 		db.gameObject.AddComponent<GetDB>().uil = db;
-		Label("user_coin", head, "0");
+		Label("user_coin", head);
 		Label("stamina_min", head, "0");
 		Label("stamina_max", head, "10");
 		var stTime = Go("stamina_time_obj", head);
@@ -161,8 +161,6 @@ public static partial class Scenes
 
 		var ss = Go("StageSelectController").AddComponent<StageSelectController>();
 		ss.tap_guard = tapGuard; ss.stage_select_panel = stage; ss.stage_ui = stageUi;
-		ss.scroll_view = scroll.AddComponent<ScrollRect>();
-		ss.scroll_grid = list.AddComponent<HorizontalLayoutGroup>();
 
 		Go("SocialController").AddComponent<SocialController>().sns_panel = sns;
 	}

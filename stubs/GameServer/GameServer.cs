@@ -46,13 +46,15 @@ public static class GameServer
 			["maintenance_flag"] = maintenance == null ? 0 : 1, ["maintenance_text"] = maintenance ?? "" } }, JsonOpts);
 		var st = new State();
 
+		// under --maintenance, the endpoints whose callers look for maintenance_flag answer the announcement
+		var noticed = new HashSet<string> { "c_announcement", "c_user_stamina", "c_user_stamina/stamina_use", "c_game_over", "c_server_time", "c_my_rank/point_update" };
 		void On(string path, Func<Func<string, string>, string> handler) =>
 			app.MapMethods("/runner_2016/" + path, new[] { "GET", "POST" }, async (HttpContext c) =>
 			{
 				var form = c.Request.HasFormContentType ? await c.Request.ReadFormAsync() : null;
 				string Get(string k) { string v = form?[k].ToString(); return string.IsNullOrEmpty(v) ? c.Request.Query[k].ToString() : v; }
 				string answer;
-				if (maintenance != null) answer = announcement;
+				if (maintenance != null && noticed.Contains(path)) answer = announcement;
 				else lock (st) answer = handler(Get);
 				return Results.Text(answer, "text/plain", Encoding.UTF8);
 			});
