@@ -22,7 +22,6 @@ public sealed class Game : IDisposable
 		Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);
 		Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", debugBuild ? "1" : null);
 		Engine.Reset();
-		Engine.SceneBuilder = Scenes.Build;
 		commands = new Commands(Log);
 	}
 

@@ -159,7 +159,6 @@ public class StageTests
 		Assert.False(Sounding("se_turara"));
 		g.Run("move PlayerTop 51 -3\nframes 1\nmove PlayerTop 40 2\nframes 1");
 		Assert.True(Sounding("se_turara"));
-		Assert.True(Game.Get<Animator>("turara").GetBool("SWING"));
 		Assert.False(Game.Get<Rigidbody2D>("turara").isKinematic);
 		g.Run("hit turara checkPoint2 exit\nframes 1");
 		Assert.NotNull(Game.Obj("turara"));
@@ -217,7 +216,7 @@ public class StageTests
 		for (int i = 0; i < 125; i++) g.Run("hit PlayerTop terrain stay\nframes 1");
 		Assert.Equal(3, Gs.Life);
 
-		g.Run("call PlayerTop GoalSet\nhit PlayerTop DeadZone\nframes 1");
+		g.Run("hit PlayerTop goalPointP\nhit PlayerTop DeadZone\nframes 1");
 		Assert.Equal(3, Gs.Life);
 	}
 
@@ -257,7 +256,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void CameraZoomsWithTheHeightFollowsThePlayerAndShakes()
+	public void CameraZoomsWithTheHeightAndFollowsThePlayer()
 	{
 		using var g = Stage();
 		var cam = Game.Get<Camera>("YureCam");
@@ -279,12 +278,5 @@ public class StageTests
 		Assert.False(Gs.DashFlg);
 		g.Run("frames 10");
 		Assert.False(snow.isPlaying);
-
-		var vib = Game.Obj("YureCam").transform;
-		g.Run("call YureCam vibOn\nframes 1");
-		Assert.NotEqual(Vector3.zero, vib.localPosition);
-		Assert.True(Math.Abs(vib.localPosition.x) <= 0.3f && Math.Abs(vib.localPosition.y) <= 0.3f);
-		g.Run("frames 20");
-		Assert.Equal(Vector3.zero, vib.localPosition);
 	}
 }

@@ -34,7 +34,7 @@ public class TitleTests
 		{
 			g.Run("frames 1");
 			float a = Game.Get<Image>("start_Button").color.a;
-			min = Mathf.Min(min, a); max = Mathf.Max(max, a);
+			min = Math.Min(min, a); max = Math.Max(max, a);
 		}
 		Assert.InRange(min, 0.44f, 0.5f);
 		Assert.InRange(max, 1f, 1.06f);

@@ -8,7 +8,6 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		var commands = new Commands(Console.Out);
-		Engine.SceneBuilder = Scenes.Build;
 		Engine.LoadScene("TopMenu");
 		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
 		bool echo = args.Length > 0 || Console.IsInputRedirected;

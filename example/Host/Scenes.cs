@@ -39,11 +39,9 @@ public static partial class Scenes
 		Go("Title", cv).AddComponent<title>();
 		Go("FrameRate", cv).AddComponent<targetFrameRate>();
 		Img("start_Button", cv);
-		Go("Blink", cv).AddComponent<changeAlpha>()._Step = 0.05f;
+		Go("Blink", cv).AddComponent<changeAlpha>();
 		Img("Loading", cv);
-		var rot = Go("Rotate", cv).AddComponent<changeRotate>();
-		rot.name = "Loading";
-		rot._Step = 90f;
+		Go("Rotate", cv).AddComponent<changeRotate>().name = "Loading";
 		var hold = Go("MainCheck", cv).AddComponent<mainCheck>();
 		hold.tex2 = Label("StartCount", hold.gameObject, "0");
 		hold.imgGS = Img("Gauge", hold.gameObject);
@@ -62,9 +60,7 @@ public static partial class Scenes
 		scroll.panel = news;
 		scroll.text = scroll.gameObject;
 		scroll.speed = 60f;
-		var view = Go("Stage Scroll View", cv);
-		view.AddComponent<ScrollRect>();
-		view.AddComponent<ScrollViewController>();
+		Go("Stage Scroll View", cv).AddComponent<ScrollViewController>();
 	}
 
 	// ---- plain builders ----

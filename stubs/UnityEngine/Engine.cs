@@ -277,11 +277,9 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		public static bool activityIndicator { get; private set; }
-		public static AndroidActivityIndicatorStyle style { get; private set; }
-		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle s) { style = s; }
-		public static void StartActivityIndicator() { activityIndicator = true; }
-		public static void StopActivityIndicator() { activityIndicator = false; }
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle s) { }
+		public static void StartActivityIndicator() { }
+		public static void StopActivityIndicator() { }
 	}
 
 	public static class PlayerPrefs
@@ -319,7 +317,6 @@ namespace UnityEngine
 	{
 		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string name, string value) => fields.Add(new KeyValuePair<string, string>(name, value ?? ""));
-		public void AddField(string name, int value) => AddField(name, value.ToString());
 	}
 
 	// The request completes at once (the caller's yield resumes next frame). The setting GAME_SERVER sends every

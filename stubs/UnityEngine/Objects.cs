@@ -103,7 +103,6 @@ namespace UnityEngine
 		public Transform transform => (Transform)components[0];
 		public GameObject gameObject => this;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
 		internal GameObject(string name, bool register)
 		{
@@ -131,7 +130,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 		public T GetComponentInChildren<T>()
 		{
@@ -168,12 +166,9 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go?.transform;
 		public override string name { get => go?.name; set { if (go != null) go.name = value; } }
-		public string tag { get => go.tag; set => go.tag = value; }
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public bool CompareTag(string t) => go.CompareTag(t);
-		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(method, value, options);
 	}
 
 	public class Transform : Component, IEnumerable
@@ -193,7 +188,6 @@ namespace UnityEngine
 		public Transform parent { get => parentT; set => SetParent(value); }
 		public Transform root => parentT == null ? this : parentT.root;
 		public int childCount => children.Count;
-		public Transform GetChild(int i) => children[i];
 
 		public void SetParent(Transform p, bool worldPositionStays = true)
 		{
@@ -263,7 +257,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(IEnumerator routine) => Engine.coroutines.RemoveAll(c => c.owner == this && c.routine == routine);
-		public void StopCoroutine(Coroutine routine) => Engine.coroutines.Remove(routine);
 		public void Invoke(string method, float time) => Engine.timers.Add(new Engine.Timer { owner = this, method = method, due = Time.time + time, rate = -1 });
 		public void InvokeRepeating(string method, float time, float rate) => Engine.timers.Add(new Engine.Timer { owner = this, method = method, due = Time.time + time, rate = rate });
 	}

@@ -38,9 +38,7 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
+		public void SetBool(string name, bool value) { }
 	}
 
 	public class Rigidbody2D : Component
@@ -61,7 +59,6 @@ namespace UnityEngine
 		public Collider2D collider;
 		public Collision2D(Collider2D collider) { this.collider = collider; }
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 	}
 
 	public struct RaycastHit2D
