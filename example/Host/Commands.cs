@@ -101,7 +101,7 @@ public class Commands
 			if (m == null) continue;
 			var ps = m.GetParameters();
 			object value = arg != null && ps.Length > 0 ? Convert(arg, ps[0].ParameterType) : null;
-			Engine.Invoke(c, method, value, false);
+			Engine.Invoke(c, method, value);
 			found++;
 		}
 		if (found == 0) throw new HostError("no method " + method + " on " + path);

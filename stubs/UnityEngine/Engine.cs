@@ -96,10 +96,7 @@ namespace UnityEngine
 		public static IEnumerable<KeyValuePair<string, object>> Prefs => PlayerPrefs.Values.OrderBy(p => p.Key);
 
 		// Calls a method (public or private) by name on a component; the host's buttons and messages come through here.
-		public static void Invoke(Component c, string method, object arg, bool requireReceiver)
-		{
-			if (!Call(c, method, arg, true) && requireReceiver) Debug.LogError(c.GetType().Name + " has no method " + method);
-		}
+		public static void Invoke(Component c, string method, object arg) => Call(c, method, arg, true);
 
 		// ---- inside the engine ----
 

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: plain parts with no engine behind them (sound, particles, camera,
 // animation, meshes, 2D physics bodies and colliders), and the one ray cast the scripts make.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
