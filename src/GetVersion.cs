@@ -20,7 +20,7 @@ public class GetVersion : MonoBehaviour
 		if(SoundManager.Instance != null){
 			SoundManager.Instance.AppVersionSet(VersionNumber);
 		}else{
-			SoundManager.Instance.AppVersionSet("1.0.0");
+			SoundManager.Instance?.AppVersionSet("1.0.0");
 		}
 	}
 }

@@ -323,7 +323,9 @@ public class RankingController : MonoBehaviour
 				MyDebug.Log ("maintenance");
 				OpenCallBackPanel ();
 				Text ranking_maintenance_text = GameObject.Find ("GetMessage").GetComponentInChildren<Text> ();
-				ranking_maintenance_text.text = json [0].GetField ("ranking_maintenance_text").str;
+				if (json [0] != null) {
+					ranking_maintenance_text.text = json [0].GetField ("ranking_maintenance_text").str;
+				}
 				list_make_flag = false;
 				Handheld.StopActivityIndicator ();
 			} else {
@@ -343,6 +345,8 @@ public class RankingController : MonoBehaviour
 			user_name.text = "データがありません";
 			user_score.text = string.Empty;
 			ranking_sprite.enabled = false;
+			list_make_flag = false;
+			Handheld.StopActivityIndicator ();
 		}
 	}
 

@@ -281,6 +281,7 @@ public class RegistUserNameController : MonoBehaviour
 
 	public void OpenErrorBackPanel ()
 	{
+		error_back_panel.SetActive (true);
 		user_name_regist.SetActive (true);
 		stage_panel.SetActive (false);
 		Debug.Log ("OpenErrorBackPanel");

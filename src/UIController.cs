@@ -413,6 +413,7 @@ public class UIController : MonoBehaviour
 					httpConnectPhase = 0;
 				}else if(serv.state == HttpConnector.State.TIMEOUT){
 					StopCoroutine(coroutine); 
+					preState = gsc.state;
 					gsc.state = GameSystemController.State.ERROR_ACCESS;
 					httpConnectPhase = 0;
 				}else if(serv.state == HttpConnector.State.NOTREACHABLE){
@@ -488,6 +489,7 @@ public class UIController : MonoBehaviour
 					httpConnectPhase = 0;
 				}else if(serv.state == HttpConnector.State.TIMEOUT){
 					StopCoroutine(coroutine); 
+					preState = gsc.state;
 					gsc.state = GameSystemController.State.ERROR_ACCESS;
 					httpConnectPhase = 0;
 				}else if(serv.state == HttpConnector.State.NOTREACHABLE){
@@ -676,6 +678,7 @@ public class UIController : MonoBehaviour
 							httpConnectPhase = 0;
 						}
 					}else{
+						preState = gsc.state;
 						gsc.state = GameSystemController.State.ERROR_ACCESS;
 						httpConnectPhase = 0;
 					}
@@ -689,9 +692,11 @@ public class UIController : MonoBehaviour
 					httpConnectPhase = 0;
 				}else if(serv.state ==HttpConnector.State.TIMEOUT){
 					StopCoroutine(coroutine); 
+					preState = gsc.state;
 					gsc.state = GameSystemController.State.ERROR_ACCESS;
 					httpConnectPhase = 0;
 				}else if(serv.state == HttpConnector.State.NOTREACHABLE){
+					preState = gsc.state;
 					gsc.state = GameSystemController.State.ERROR_NETWORK;
 					httpConnectPhase = 0;
 				}else if(serv.state == HttpConnector.State.MAINTENANCE){
@@ -752,6 +757,7 @@ public class UIController : MonoBehaviour
 							httpConnectPhase = 2;
 						}
 					}else{
+						preState = gsc.state;
 						gsc.state = GameSystemController.State.ERROR_ACCESS;
 						httpConnectPhase = 0;
 					}
@@ -765,6 +771,7 @@ public class UIController : MonoBehaviour
 					httpConnectPhase = 0;
 				}else if(serv.state == HttpConnector.State.TIMEOUT){
 					StopCoroutine(coroutine);
+					preState = gsc.state;
 					gsc.state = GameSystemController.State.ERROR_ACCESS;
 					httpConnectPhase = 0;
 				}else if(serv.state == HttpConnector.State.NOTREACHABLE){
@@ -1053,7 +1060,7 @@ public class UIController : MonoBehaviour
 			PopCalc(ref error_access_dialog, -1);
 		}else if(gsc.state == GameSystemController.State.ERROR_ACCESS_RETRY){
 			httpConnectPhase = 0;
-			gsc.state = GameSystemController.State.CLEAR;
+			gsc.state = preState;
 		}else if(gsc.state == GameSystemController.State.ERROR_ACCESS_MENU){
 			if(gsc.state != GameSystemController.State.RETURN_MENU){
 				gsc.state = GameSystemController.State.RETURN_MENU;
@@ -1298,9 +1305,9 @@ public class UIController : MonoBehaviour
 		float _StartPosX = StartObj.transform.position.x - CHStartPosX;//Standard sliding position
 		
 		float _rate100 = Mathf.Clamp01(_StartPosX / CHGoalPosX);
-		float _slider = map_frame.rectTransform.sizeDelta.x * _rate100;
 		
 		if(map_slider != null && map_frame != null && map_star != null){
+			float _slider = map_frame.rectTransform.sizeDelta.x * _rate100;
 			map_slider.value = _rate100;
 			map_star.rectTransform.anchoredPosition = new Vector2(_slider, map_star.rectTransform.anchoredPosition.y);
 		}

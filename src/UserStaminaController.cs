@@ -69,7 +69,7 @@ public class UserStaminaController : MonoBehaviour {
 			// スタミナ最大未満はスタミナ自然回復
 				this.stamina_time_obj.SetActive(true);
 		}
-		if ( this.stamina_time < 0f )
+		if ( this.stamina_time < 0f && this.stamina_time_obj != null )
 		{
 			this.stamina_time = 300;
 			this.GetStamina();
@@ -261,7 +261,7 @@ public class UserStaminaController : MonoBehaviour {
 		{
 			if ( result.text.IndexOf("NG") == -1 )
 			{
-				this.GetUserStamina();
+				this.GetStamina();
 				StageSelectController.instance.OffTapGuard();
 
 				string stg_type = PlayerPrefs.GetString("stg_type", string.Empty);

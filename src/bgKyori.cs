@@ -44,10 +44,10 @@ public class bgKyori : MonoBehaviour {
     {
         if (onoff)
         {
+            parStopTime = 1.0f;
             if (!parON)
             {
                 parSys.Play();
-                parStopTime = 1.0f;
                 parON = true;
             }
         }else{

@@ -36,7 +36,7 @@ public class camVib : MonoBehaviour
     public void vibOn()
     {
         vibTime = vibTimeMax;
-        oldPos = transform.localPosition;
+        if (!vibFlag) oldPos = transform.localPosition;
         vibFlag = true;
         Debug.Log("yureON");
     }

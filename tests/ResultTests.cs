@@ -217,6 +217,16 @@ public class ResultTests
 	}
 
 	[Fact]
+	public void NetworkOffAtGameOverGivesTheNetworkDialogWhoseRetryReturnsToTheGameOver()
+	{
+		using var g = LoseAllLives(Start(new Game()).Run("network off")).Run("frames 60");
+		Assert.Equal(1f, Scale("ErrorNetworkDialog"));
+		g.Run("network on\ncall CanvasGameUI OnClickErrorNetworkRetry\nframes 60");
+		Assert.Equal(GameSystemController.State.GAMEOVER_WAIT, State);
+		Assert.Equal(1f, Scale("GameOverDialog"));
+	}
+
+	[Fact]
 	public void NetworkDialogMenuGoesToTopMenu()
 	{
 		using var g = Checkpoints(Start(new Game())).Run("network off\nhit PlayerTop goalPointP\nframes 10");

@@ -135,6 +135,7 @@ public class StageTests
 	public void DarumaAndTuraraHitThePlayer()
 	{
 		using var g = Stage();
+		var rest = Game.Obj("YureCam").transform.localPosition;
 		g.Run("velocity PlayerTop 20 0\nhit PlayerTop daruma\nframes 1");
 		Assert.True(Sounding("se_yukihit"));
 		Assert.Equal(new Vector3(45, 3, -11), Pos("darumaPar(Clone)"));
@@ -142,12 +143,25 @@ public class StageTests
 		Assert.Equal(Vector2.zero, Game.Get<Rigidbody2D>("PlayerTop").velocity);
 		Assert.Null(Game.Obj("daruma"));
 
-		g.Run("frames 40\nvelocity PlayerTop 20 0\nhit PlayerTop turara\nframes 1");
+		// the second hit comes while the camera still shakes from the first
+		g.Run("frames 5\nvelocity PlayerTop 20 0\nhit PlayerTop turara\nframes 1");
 		Assert.True(Sounding("se_yukihit"));
 		Assert.Equal(new Vector3(55, 7, -11), Pos("turaraPar(Clone)"));
 		Assert.True(Game.Get<camVib>("YureCam").vibFlag);
 		Assert.Equal(Vector2.zero, Game.Get<Rigidbody2D>("PlayerTop").velocity);
 		Assert.Null(Game.Obj("turara"));
+		g.Run("frames 30");
+		Assert.Equal((false, rest), (Game.Get<camVib>("YureCam").vibFlag, Game.Obj("YureCam").transform.localPosition));
+	}
+
+	[Fact]
+	public void AStageWithoutAGoalStillRunsItsHudAndDialogs()
+	{
+		using var g = new Game().Register().Run("scene sc1");
+		Game.Obj("goalPointP").SetActive(false);
+		g.Run("frames 200\ncall CanvasGameUI OnClickPause\nframes 10");
+		Assert.Equal(1f, Game.Obj("PauseDialog").transform.localScale.x);
+		Assert.DoesNotContain("Exception", g.Log.ToString());
 	}
 
 	[Fact]

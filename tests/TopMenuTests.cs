@@ -208,6 +208,12 @@ public class TopMenuTests
 		Tab("うあえい");
 		Assert.Equal(("1 m", "3 位", "0.3 m"), (Row(0, "UserScore"), Game.Text("PlayerRankNow"), Game.Text("PlayerNextPoint")));
 
+		// no network: no rows; once it is back the ranking opens again
+		g.Run("network off\ncall RankingController ChangeRankType 1\nframes 2");
+		Assert.Equal("データがありません", Game.Text("RankingData/UserName"));
+		g.Run("network on\ncall RankingController ChangeRankType 1\nframes 2");
+		Tab("あいうえ");
+
 		// the player is in the top ten, yet the campaign is over: no present
 		g.Run("call RankingController GetRankingPresent\nframes 3");
 		Expect("PresentPanel!");
