@@ -23,7 +23,7 @@ public class ScrollViewController : MonoBehaviour
             return;
         }
 
-		GameObject ScrollView = GameObject.Find("Stage Scroll View") as GameObject;
+		GameObject ScrollView = GameObject.Find("Stage Scroll View");
 
 		if(ScrollView != null){
 		}

@@ -125,7 +125,7 @@ public class ShopController : MonoBehaviour {
 			Coroutine c = UserCoinController.instance.GetCoin();
 			yield return c;
 			OpenStaminaCallBackPanel(www.text);
-			Debug.Log (www.text.ToString());
+			Debug.Log (www.text);
 		}
 	}
 

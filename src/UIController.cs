@@ -1437,7 +1437,7 @@ public class UIController : MonoBehaviour
 			int _pcTimeBonus = BasePoint - ((_pPlayTime[0] * 60 + _pPlayTime[1]) * TimeRate);
 			int _pPointBonus = _pcTimeBonus + _plusGetCoinPoint + (_Life * LifeRate) + _otherBonus;
 			//get_coin_point
-			int _pTotalGetCoin = (int)Math.Floor((float)_pPointBonus / (float)GetCoinRate);
+			int _pTotalGetCoin = (int)Math.Floor((float)_pPointBonus / GetCoinRate);
 			
 			string _pStrTime = serverTime;
 			string _pStrKey = string.Empty;
@@ -1972,7 +1972,7 @@ public class UIController : MonoBehaviour
 			if(resultWaitFrame > 0){
 				resultWaitFrame--;
 			}else{
-				result_get_coin_score_text.text = "" + (int)Math.Floor((float)UserData.Score / (float)GetCoinRate);
+				result_get_coin_score_text.text = "" + (int)Math.Floor((float)UserData.Score / GetCoinRate);
 				result_get_coin_container.SetActive(true);
 				if(result_get_coin_score_text.rectTransform.localScale.x > 1.0f){
 					Vector3 _pScale;

@@ -15,7 +15,7 @@ public class magSet : MonoBehaviour {
 
     private void effInstant(Transform parent)
     {
-        GameObject e = Instantiate(eff) as GameObject;
+        GameObject e = Instantiate(eff);
         if (parent != null)
         {
             e.transform.parent = parent;

@@ -74,7 +74,7 @@ public class yukiDamaCtrl : MonoBehaviour {
 
 			Vector2 bbb = this.gameObject.transform.position;
 
-			aaa = (Vector2)player.transform.position;
+			aaa = player.transform.position;
 
 			// ccc takes the player's y, so only the horizontal gap is compared to distance.
 			Vector2 ccc = new Vector2( bbb.x , aaa.y );
@@ -120,7 +120,7 @@ public class yukiDamaCtrl : MonoBehaviour {
 
 
 	void FixedUpdate(){
-		Rigidbody2D r2d = ((Transform)GetComponent<Transform>()).GetComponent<Rigidbody2D>();		
+		Rigidbody2D r2d = GetComponent<Rigidbody2D>();		
 		tamaSpd = r2d.velocity.magnitude;
 	}
 
