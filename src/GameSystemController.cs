@@ -190,9 +190,6 @@ public class GameSystemController : MonoBehaviour {
 
 		int _count	= 0;
 
-		int _result	= 0;
-
-
 		//最後のチェックポイントが通過したかどうか判定
 		for (int i = 0; i < 4; i++) {
 			if(ChkPt[i].Entry){
@@ -200,12 +197,8 @@ public class GameSystemController : MonoBehaviour {
 			}
 		}
 
-		if(_count == 4){
-			_result++;
-		}
-
 		//通過していたら
-		if(_result > 0){
+		if(_count == 4){
 			return true;
 		}
 

@@ -516,9 +516,6 @@ public class HttpConnector : MonoBehaviour
 		double unixTime = dtUnixBaseTime.TotalSeconds;
 		string key = calcMd5(unixTime + "SALT_PLACEHOLDER");
 
-		// 暗号化対象の取得
-		string sTg = prm_text_to_encrypt;
-
 		// Rijndaelオブジェクトの作成
 		var r = new System.Security.Cryptography.RijndaelManaged();
 		// 暗号化方式、キーの長さ、ブロック暗号利用モードの設定
@@ -539,15 +536,13 @@ public class HttpConnector : MonoBehaviour
 		System.Security.Cryptography.CryptoStream cs = new System.Security.Cryptography.CryptoStream(
 			ms, encryptor, System.Security.Cryptography.CryptoStreamMode.Write );
 		
-		byte[] bTgTg = Encoding.ASCII.GetBytes(sTg);
+		byte[] bTgTg = Encoding.ASCII.GetBytes(prm_text_to_encrypt);
 		
 		cs.Write(bTgTg, 0, bTgTg.Length);
 		cs.FlushFinalBlock();
 		byte[] encrypted = ms.ToArray();
 		
-		string str = System.Convert.ToBase64String( encrypted );
-		
-		return str;
+		return System.Convert.ToBase64String( encrypted );
 	}
 	
 	

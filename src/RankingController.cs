@@ -128,7 +128,6 @@ public class RankingController : MonoBehaviour
 
 	public void DeleteRanking ()
 	{
-		List<Transform> objs = new List<Transform>();
         int ignore = 0;
         int i = 0;
         foreach (Transform obj in ui_grid.transform)
@@ -242,7 +241,6 @@ public class RankingController : MonoBehaviour
 					Text user_name;
 					Text user_score;
 					if (json.Count == 1) {
-						ranking_object = ranking_data_obj;
 						ranking_sprite = ranking_data_obj.transform.Find ("RankingImage").GetComponentInChildren<Image> ();
 						user_rank = ranking_data_obj.transform.Find ("UserRank").GetComponentInChildren<Text> ();
 						user_name = ranking_data_obj.transform.Find ("UserName").GetComponentInChildren<Text> ();
@@ -336,7 +334,6 @@ public class RankingController : MonoBehaviour
 			}
 			Handheld.StopActivityIndicator ();
 		} else {
-			GameObject ranking_object = ranking_data_obj;
 			Image ranking_sprite = ranking_data_obj.transform.Find ("RankingImage").GetComponentInChildren<Image> ();
 			Text user_rank = ranking_data_obj.transform.Find ("UserRank").GetComponentInChildren<Text> ();
 			Text user_name = ranking_data_obj.transform.Find ("UserName").GetComponentInChildren<Text> ();

@@ -7,10 +7,6 @@ using UnityEngine.UI;
 public class SeSet : MonoBehaviour
 {
 
-	public SeSet()
-	{
-	}
-
 	public void ButtonSE()
 	{
 		SoundManager.Instance.PlaySE(SOUNDNUMBER.BUTTON);

@@ -93,8 +93,7 @@ public class ShopController : MonoBehaviour {
 			GoogleAnalyticsController.instance.SendScreen ("Add Coin");
 			Debug.Log (www.text);
 
-			Coroutine c = UserCoinController.instance.GetCoin();
-			yield return c;
+			yield return UserCoinController.instance.GetCoin();
 			OpenAdCallBackPanel (www.text);
 		}
 	}
@@ -122,8 +121,7 @@ public class ShopController : MonoBehaviour {
 		if (www.error == null) {
 			GoogleAnalyticsController.instance.SendScreen ("Recovery Stamina");
 			
-			Coroutine c = UserCoinController.instance.GetCoin();
-			yield return c;
+			yield return UserCoinController.instance.GetCoin();
 			OpenStaminaCallBackPanel(www.text);
 			Debug.Log (www.text);
 		}

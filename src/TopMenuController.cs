@@ -391,7 +391,7 @@ public class TopMenuController : MonoBehaviour {
 	}
 	
 	private IEnumerator BridgeWatchAd() {
-        bool watchAdFlg = (PlayerPrefs.GetInt("watchAdFlg") == 1) ? true : false;
+        bool watchAdFlg = PlayerPrefs.GetInt("watchAdFlg") == 1;
 		if(watchAdFlg) {
 			yield return 0;
 			ClosePanel();

@@ -446,11 +446,11 @@ public class UIController : MonoBehaviour
 								}else if(i == 2){
 									UserData.RankDistance = eachInt;
 								}else if(i == 3){
-									UserData.NewTotalFlg = (eachInt == 1)?true:false;
+									UserData.NewTotalFlg = (eachInt == 1);
 								}else if(i == 4){
-									UserData.NewTimeFlg = (eachInt == 1)?true:false;
+									UserData.NewTimeFlg = (eachInt == 1);
 								}else if(i == 5){
-									UserData.NewDistanceFlg = (eachInt == 1)?true:false;
+									UserData.NewDistanceFlg = (eachInt == 1);
 								}
 							}else{
 								httpConnectPhase = 0;

@@ -35,9 +35,7 @@ public class UserCoinController : MonoBehaviour {
 	*/
 	public Coroutine GetCoin()
 	{
-		Coroutine coroutine = StartCoroutine( GetUserCoin() );
-
-		return coroutine;
+		return StartCoroutine( GetUserCoin() );
 	}
 
 	public IEnumerator GetUserCoin()

@@ -56,8 +56,7 @@ public class VersionCheckController : MonoBehaviour {
 
 	public IEnumerator DoVersionCheck()
 	{
-		SoundManager sm = SoundManager.Instance;
-		yield return sm;
+		yield return SoundManager.Instance;
 		string version = SoundManager.Instance.AppVersionGet();
 
 		MyDebug.Log( "DoVersionCheck version: " + version );

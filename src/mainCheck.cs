@@ -17,10 +17,6 @@ public class mainCheck : MonoBehaviour {
 	public Image	imgGS;
 
 
-	mainCheck mck;
-
-
-
 	// Use this for initialization
 	void Start () {
 		startFlg = false;
@@ -41,8 +37,7 @@ public class mainCheck : MonoBehaviour {
 
 			Application.LoadLevel("sc1");
 
-			mck = this.gameObject.GetComponent< mainCheck >();
-			Destroy( mck );
+			Destroy( this );
 
 
 		}

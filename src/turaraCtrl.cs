@@ -125,16 +125,7 @@ public class turaraCtrl : MonoBehaviour {
 
 	void OnTriggerExit2D(Collider2D coll) {
 
-		bool					hitFlg;
-
-		hitFlg = false;
-
 		if ( coll.gameObject.CompareTag("Groundt") ){
-			hitFlg = true;
-		}
-
-
-		if ( hitFlg == true ){
 			ground_flg = true;
 		}
 	}
