@@ -442,15 +442,15 @@ public class HttpConnector : MonoBehaviour
 	/// </summary>
 	public string getJsonParam(string json, string keyName)
 	{
-		int i1 = json.IndexOf(keyName);
-		string str1 = json.Substring(i1);
+		int keyIndex = json.IndexOf(keyName);
+		string fromKey = json.Substring(keyIndex);
 
-		string[] strs1 = str1.Split(':');
-		string[] strs2 = strs1[1].Split(',');
-		string[] strs3 = strs2[0].Split('}');
+		string[] byColon = fromKey.Split(':');
+		string[] byComma = byColon[1].Split(',');
+		string[] byBrace = byComma[0].Split('}');
 
 
-		return strs3[0].Trim( '\"' );
+		return byBrace[0].Trim( '\"' );
 	}
 	
 	/// <summary>
@@ -458,7 +458,7 @@ public class HttpConnector : MonoBehaviour
 	/// </summary>
 	public Queue<string> strRand (int len, int num)
 	{
-		string str1 = "0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
+		string letters = "0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
 		StringBuilder strBuilder = new StringBuilder(len * num);
 		RandomNumberGenerator r = RandomNumberGenerator.Create();
 		byte[] rb = new byte[4];
@@ -466,19 +466,19 @@ public class HttpConnector : MonoBehaviour
 		for (int i = 0; i < len*num; i++)   
 		{   
 			r.GetBytes(rb);
-			int p = (int)(BitConverter.ToUInt32(rb, 0) % (uint)str1.Length);   
-			Char c = str1[p];
+			int p = (int)(BitConverter.ToUInt32(rb, 0) % (uint)letters.Length);   
+			Char c = letters[p];
 			strBuilder.Append(c);   
 		}   
 
-		Queue<string> q1 = new Queue<string>(num);
-		string str2 = strBuilder.ToString();
+		Queue<string> queue = new Queue<string>(num);
+		string randomText = strBuilder.ToString();
 		
 		for (int i = 0; i < num; i++) {
-			q1.Enqueue(str2.Substring((i*len),len));
+			queue.Enqueue(randomText.Substring((i*len),len));
 		}
 		
-		return q1;
+		return queue;
 	}
 	
 	/// <summary>
@@ -526,8 +526,8 @@ public class HttpConnector : MonoBehaviour
 		
 
 		// キーをAscii文字コードに変換
-		byte[] clrBytes = System.Text.Encoding.ASCII.GetBytes(key);
-		r.Key = clrBytes;
+		byte[] keyBytes = System.Text.Encoding.ASCII.GetBytes(key);
+		r.Key = keyBytes;
 
 
 		// 文字列暗号化
@@ -536,9 +536,9 @@ public class HttpConnector : MonoBehaviour
 		System.Security.Cryptography.CryptoStream cs = new System.Security.Cryptography.CryptoStream(
 			ms, encryptor, System.Security.Cryptography.CryptoStreamMode.Write );
 		
-		byte[] bTgTg = Encoding.ASCII.GetBytes(prm_text_to_encrypt);
+		byte[] plainBytes = Encoding.ASCII.GetBytes(prm_text_to_encrypt);
 		
-		cs.Write(bTgTg, 0, bTgTg.Length);
+		cs.Write(plainBytes, 0, plainBytes.Length);
 		cs.FlushFinalBlock();
 		byte[] encrypted = ms.ToArray();
 		

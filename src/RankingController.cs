@@ -251,7 +251,7 @@ public class RankingController : MonoBehaviour
 						ranking_sprite.enabled = false;
 					}
 					for (int i = 0; i < json.Count - 1; i++) {
-						Image flame;
+						Image frame;
 						if (i != 0) {
 							ranking_object = Instantiate (ranking_data_obj);
 							if (ranking_object != null && ranking_grid != null) {
@@ -267,24 +267,24 @@ public class RankingController : MonoBehaviour
 							user_rank = ranking_object.transform.Find ("UserRank").GetComponentInChildren<Text> ();
 							user_name = ranking_object.transform.Find ("UserName").GetComponentInChildren<Text> ();
 							user_score = ranking_object.transform.Find ("UserScore").GetComponentInChildren<Text> ();
-							flame = ranking_object.transform.Find ("Frame").GetComponentInChildren<Image> ();
+							frame = ranking_object.transform.Find ("Frame").GetComponentInChildren<Image> ();
 						} else {
 							ranking_sprite = ranking_data_obj.transform.Find ("RankingImage").GetComponentInChildren<Image> ();
 							user_rank = ranking_data_obj.transform.Find ("UserRank").GetComponentInChildren<Text> ();
 							user_name = ranking_data_obj.transform.Find ("UserName").GetComponentInChildren<Text> ();
 							user_score = ranking_data_obj.transform.Find ("UserScore").GetComponentInChildren<Text> ();
-							flame = ranking_data_obj.transform.Find ("Frame").GetComponentInChildren<Image> ();
+							frame = ranking_data_obj.transform.Find ("Frame").GetComponentInChildren<Image> ();
 						}
 
 						ranking_sprite.enabled = true;
 						if (int.Parse (json [i].GetField ("rank").str) < 4) {
 							ranking_sprite.sprite = rank_image [int.Parse (json [i].GetField ("rank").str) - 1];
 							user_rank.text = string.Empty;
-							flame.sprite = flame_image [int.Parse (json [i].GetField ("rank").str) - 1];
+							frame.sprite = flame_image [int.Parse (json [i].GetField ("rank").str) - 1];
 						} else {
 							user_rank.text = json [i].GetField ("rank").str + "位 ";
 							ranking_sprite.enabled = false;
-							flame.sprite = flame_image [3];
+							frame.sprite = flame_image [3];
 						}
 						user_name.text = json [i].GetField ("user_name").str + " さん";
 						switch (rank_type) {

@@ -55,11 +55,11 @@ public class StageSelectController : MonoBehaviour {
 		if (UserStaminaController.instance.GetUserStaminaMin () < 1) {
 			stage_select_panel.SetActive (true);
 		} else {
-			string count = PlayerPrefs.GetString ("stg_type", string.Empty);
-			Debug.Log (count);
+			string stg_type = PlayerPrefs.GetString ("stg_type", string.Empty);
+			Debug.Log (stg_type);
 			
 			DoFadeOut();
-			LoadGame (count);
+			LoadGame (stg_type);
 		}
 	}
 

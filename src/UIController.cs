@@ -159,9 +159,9 @@ public class UIController : MonoBehaviour
 	private float			CHStartPosX;	// Start Position X Value
 	private float			CHGoalPosX;		// The distance and the start position to the goal position
 	private Image			dash_bar_fill;	// Bar graph operations
-	private Gradient		dash_gg;		// Gradation processing
-	private GradientColorKey[] Dash1Grad;	// Gradation processing
-	private GradientAlphaKey[] Dash2Grad;	// Gradation processing
+	private Gradient		dash_gradient;	// Gradation processing
+	private GradientColorKey[] dash_color_keys;	// Gradation processing
+	private GradientAlphaKey[] dash_alpha_keys;	// Gradation processing
 	private Text			count_down_start_text;	// Start Count Down
 	private GameObject 		count_down_restart;			// Restart Count Down Object
 	private Text			count_down_restart_label;	// Restart Label  Object
@@ -1307,9 +1307,9 @@ public class UIController : MonoBehaviour
 		float _rate100 = Mathf.Clamp01(_StartPosX / CHGoalPosX);
 		
 		if(map_slider != null && map_frame != null && map_star != null){
-			float _slider = map_frame.rectTransform.sizeDelta.x * _rate100;
+			float _starPosX = map_frame.rectTransform.sizeDelta.x * _rate100;
 			map_slider.value = _rate100;
-			map_star.rectTransform.anchoredPosition = new Vector2(_slider, map_star.rectTransform.anchoredPosition.y);
+			map_star.rectTransform.anchoredPosition = new Vector2(_starPosX, map_star.rectTransform.anchoredPosition.y);
 		}
 	}
 
@@ -1318,31 +1318,31 @@ public class UIController : MonoBehaviour
 		dash_bar_fill = GameObject.Find("CanvasGameUI/DashBar/DashBarGauge/Fill").GetComponent<Image>();
 
 		// Color change at 1
-		Dash1Grad = new GradientColorKey[4];
-		Dash1Grad[0].color = Color.red;
-		Dash1Grad[0].time = 0f;
-		Dash1Grad[1].color = Color.yellow;
-		Dash1Grad[1].time = 0.3f;
-		Dash1Grad[2].color = Color.green;
-		Dash1Grad[2].time = 0.6f;
-		Dash1Grad[3].color = Color.blue;
-		Dash1Grad[3].time = 1f;
+		dash_color_keys = new GradientColorKey[4];
+		dash_color_keys[0].color = Color.red;
+		dash_color_keys[0].time = 0f;
+		dash_color_keys[1].color = Color.yellow;
+		dash_color_keys[1].time = 0.3f;
+		dash_color_keys[2].color = Color.green;
+		dash_color_keys[2].time = 0.6f;
+		dash_color_keys[3].color = Color.blue;
+		dash_color_keys[3].time = 1f;
 		
 		// Color change at 1 (Alpha)
-		Dash2Grad = new GradientAlphaKey[2];
-		Dash2Grad[0].alpha = 1f;
-		Dash2Grad[0].time = 0f;
-		Dash2Grad[1].alpha = 1f;
-		Dash2Grad[1].time = 1f;
+		dash_alpha_keys = new GradientAlphaKey[2];
+		dash_alpha_keys[0].alpha = 1f;
+		dash_alpha_keys[0].time = 0f;
+		dash_alpha_keys[1].alpha = 1f;
+		dash_alpha_keys[1].time = 1f;
 
-		dash_gg = new Gradient();
+		dash_gradient = new Gradient();
 
-		dash_gg.SetKeys(Dash1Grad,Dash2Grad);
+		dash_gradient.SetKeys(dash_color_keys,dash_alpha_keys);
 	}
 	
 	void BarGraSet(float fnum)
 	{
-		dash_bar_fill.color = dash_gg.Evaluate(fnum);
+		dash_bar_fill.color = dash_gradient.Evaluate(fnum);
 	}
 	
 	float getFlyingDistDivRate(float flyingDist)

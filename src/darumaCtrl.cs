@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class darumaCtrl : MonoBehaviour {
     public GameObject darumaPar;
-    private camVib cambivOBJ;
+    private camVib camVibObj;
     
 	// Use this for initialization
 	void Start () {
-        cambivOBJ = GameObject.Find("YureCam").GetComponent<camVib>();
+        camVibObj = GameObject.Find("YureCam").GetComponent<camVib>();
 	}
 	
 	// Update is called once per frame
@@ -24,9 +24,9 @@ public class darumaCtrl : MonoBehaviour {
             float pos_y = this.transform.position.y;
 
             // 作成する雪玉パーティクルオブジェクトの初期設定
-            GameObject pJ1 = Instantiate(darumaPar, new Vector3(pos_x, pos_y + 1.0f, -11.0f), Quaternion.identity) as GameObject;
-            pJ1.transform.eulerAngles = new Vector3(307f, 264f, 2f);
-			cambivOBJ.vibOn();
+            GameObject par = Instantiate(darumaPar, new Vector3(pos_x, pos_y + 1.0f, -11.0f), Quaternion.identity) as GameObject;
+            par.transform.eulerAngles = new Vector3(307f, 264f, 2f);
+			camVibObj.vibOn();
             
             other.gameObject.SendMessage("HitAnimSet");
 

@@ -19,7 +19,7 @@ public class turaraCtrl : MonoBehaviour {
 
 	public 	GameObject	turaraPar;		// 死亡エフェクト
 
-	camVib				cambivOBJ;		// 衝突時のカメラ振動
+	camVib				camVibObj;		// 衝突時のカメラ振動
 
 
 	// 動作用の定数.
@@ -46,7 +46,7 @@ public class turaraCtrl : MonoBehaviour {
 	
 		player = GameObject.FindWithTag( "Player" );
 
-		cambivOBJ = GameObject.Find( "YureCam" ).GetComponent< camVib > ();
+		camVibObj = GameObject.Find( "YureCam" ).GetComponent< camVib > ();
 
 
 
@@ -104,14 +104,14 @@ public class turaraCtrl : MonoBehaviour {
 	bool PlayerPosChk(){
 
 
-		Vector2 aaa;
+		Vector2 playerPos;
 
-		// bbb takes the player's y, so the distance is only the horizontal gap; for example, x 10
+		// turaraPos takes the player's y, so the distance is only the horizontal gap; for example, x 10
 		// against player x 4 gives 6.
-		Vector2 bbb = new Vector2( transform.position.x , player.transform.position.y );
-		aaa = new Vector2( player.transform.position.x , player.transform.position.y );
+		Vector2 turaraPos = new Vector2( transform.position.x , player.transform.position.y );
+		playerPos = new Vector2( player.transform.position.x , player.transform.position.y );
 
-		dist = Vector2.Distance( aaa , bbb);
+		dist = Vector2.Distance( playerPos , turaraPos);
 
 		if ( dist < ON_DIST ){
 			return( true );
@@ -151,7 +151,7 @@ public class turaraCtrl : MonoBehaviour {
 			par.transform.eulerAngles = new Vector3( 307 , 264 , 2 );
 
 
-			cambivOBJ.vibOn();
+			camVibObj.vibOn();
 
 
 

@@ -70,18 +70,18 @@ public class yukiDamaCtrl : MonoBehaviour {
 		switch ( tamaSW ){
 		case 0:
 
-			Vector2 aaa;
+			Vector2 playerPos;
 
-			Vector2 bbb = this.gameObject.transform.position;
+			Vector2 tamaPos = this.gameObject.transform.position;
 
-			aaa = player.transform.position;
+			playerPos = player.transform.position;
 
-			// ccc takes the player's y, so only the horizontal gap is compared to distance.
-			Vector2 ccc = new Vector2( bbb.x , aaa.y );
+			// tamaPosAtPlayerY takes the player's y, so only the horizontal gap is compared to distance.
+			Vector2 tamaPosAtPlayerY = new Vector2( tamaPos.x , playerPos.y );
 
 
 
-			if ( Vector2.Distance( aaa  ,ccc ) < distance ){
+			if ( Vector2.Distance( playerPos  ,tamaPosAtPlayerY ) < distance ){
 
 				r2d.isKinematic = false;
 
