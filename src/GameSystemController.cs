@@ -169,7 +169,7 @@ public class GameSystemController : MonoBehaviour {
 
 	//チェックポイントセット
 	public void checkPointSet(int num){
-		if(num >= 4){
+		if(num >= ChkPt.Length){
 			return;
 		}
 
@@ -191,14 +191,14 @@ public class GameSystemController : MonoBehaviour {
 		int _count	= 0;
 
 		//最後のチェックポイントが通過したかどうか判定
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < ChkPt.Length; i++) {
 			if(ChkPt[i].Entry){
 				_count++;
 			}
 		}
 
 		//通過していたら
-		if(_count == 4){
+		if(_count == ChkPt.Length){
 			return true;
 		}
 

@@ -267,7 +267,7 @@ public class UIController : MonoBehaviour
 		gameover_bg = GameObject.Find("CanvasGameUI/GameOver/GameOverBackground").GetComponent<Image>();
 		gameover_bg.gameObject.SetActive(false);
 		gameover_label = new Text[8];
-		for (int i = 0; i <= 7; i++){
+		for (int i = 0; i < gameover_label.Length; i++){
 			gameover_label[i] = GameObject.Find("CanvasGameUI/GameOver/LabelGameOver" + i).GetComponent<Text>();
 			gameover_label[i].gameObject.SetActive(false);
 		}
