@@ -1,4 +1,4 @@
-// The stage's end jobs (issue 6, jobs 8-14): pause, clear and result, the result buttons, the cheat check,
+// The stage's end jobs: pause, clear and result, the result buttons, the cheat check,
 // game over, the server's errors and the small parts (home button, checkang, childChk).
 using UnityEngine;
 

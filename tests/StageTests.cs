@@ -1,4 +1,4 @@
-// The stage's play (issue 6, jobs 1 to 7): the start count and HUD, coins, checkpoints, magnet and negi, hazards,
+// The stage's play: the start count and HUD, coins, checkpoints, magnet and negi, hazards,
 // restart and lives, and the camera, run in sc1 as example/play runs it, with hit, move and velocity doing the physics.
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Issue 7: the Title scene's parts (stage start, hold to start, blinking and turning, capture, serial, scrolling text).
+// The Title scene's parts (stage start, hold to start, blinking and turning, capture, serial, scrolling text).
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,5 @@
-// Issue 5: every job of the TopMenu scene, run as a player would against the server stand-in (and issue 4's first test:
-// a first launch shows the registration panel and hides the top panel).
+// Every job of the TopMenu scene, run as a player would against the server stand-in, first of all a first launch:
+// it shows the registration panel and hides the top panel.
 using UnityEngine;
 using UnityEngine.UI;
 
