@@ -3,16 +3,16 @@ using UnityEngine;
 public class childChk : MonoBehaviour {
 
     public int childNum = 0;
-    private bool enabled;
+    private bool visible;
 
     void OnBecameVisible() {
         Debug.Log("enabled = true");
-        enabled = true;
+        visible = true;
     }
 
     void OnBecameInvisible() {
         Debug.Log("enabled = false");
-        enabled = false;
+        visible = false;
     }
 
     void Start()
@@ -22,7 +22,7 @@ public class childChk : MonoBehaviour {
 
     void Update()
     {
-        if (!enabled) return;
+        if (!visible) return;
         childNum = transform.childCount;
         if (childNum == 0)
         {
