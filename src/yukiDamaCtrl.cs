@@ -120,7 +120,6 @@ public class yukiDamaCtrl : MonoBehaviour {
 
 
 	void FixedUpdate(){
-		Rigidbody2D r2d = GetComponent<Rigidbody2D>();		
 		tamaSpd = r2d.velocity.magnitude;
 	}
 
